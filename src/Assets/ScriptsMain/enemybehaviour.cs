@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class enemybehaviour : MonoBehaviour
+{
+    [SerializeField]
+    private GameObject player;
+
+    void Update()
+    {
+        
+    }
+
+
+}
