@@ -82,7 +82,7 @@ public class abilityProvider : MonoBehaviour
     {
         if (forMelee)
         {
-            meleeAbility = rand < 0.5 ? Movement.MeleeAttack.nobullet : Movement.MeleeAttack.back;
+            meleeAbility = rand < 0.5 ? Movement.MeleeAttack.moonveil : Movement.MeleeAttack.circleSword;
         }
         else if (changealtfire)
         {
@@ -90,7 +90,7 @@ public class abilityProvider : MonoBehaviour
         }
         else
         {
-            fireability = rand < 0.5f ? Movement.FireState.nobounce : Movement.FireState.wide;
+            fireability = rand < 0.5f ? Movement.FireState.wallBouncingBullet : Movement.FireState.blastingBullet;
         }
     }
 
