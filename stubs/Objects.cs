@@ -254,8 +254,8 @@ namespace UnityEngine
         {
             Vector2 d = p - (Vector2)transform.position;
             float inX = size.x / 2 - Math.Abs(d.x), inY = size.y / 2 - Math.Abs(d.y);
-            if (inX <= 0 || inY <= 0) return (p - Nearest(p)).normalized;
-            // inside: out through the nearest side
+            if (inX < 0 && inY < 0) return (p - Nearest(p)).normalized; // off a corner
+            // out through the nearest side
             return inX < inY ? new Vector2(Math.Sign(d.x), 0) : new Vector2(0, Math.Sign(d.y));
         }
     }
@@ -268,10 +268,9 @@ namespace UnityEngine
     // no renderer or sound here: these keep what the scripts set
     public class ParticleSystem : Component
     {
-        public bool isPlaying;
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
+        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { }
     }
 
     public class AudioSource : Component
