@@ -84,7 +84,7 @@ public static class Scenes
             sprite.transform.parent = player.transform;
             GameObject Sword(string swordName, float reach)
             {
-                GameObject sword = Body(swordName, "player_sword", reach, true, player.transform);
+                GameObject sword = Body(swordName, "player_sword", reach);
                 Set(sword.AddComponent<circleSword>(), ("effect", effect), ("player", player));
                 Set(sword.AddComponent<sworddeactivate>(), ("sword", sword));
                 sword.SetActive(false);
@@ -98,6 +98,7 @@ public static class Scenes
             movement.bombprefab = bombPrefab;
             movement.bombspeed = 6f;
             movement.frisbeeprefab = frisbeePrefab;
+            movement.frisbeespeed = 3f;
             Set(movement, ("playerIndex", index), ("sprite", sprite),
                 ("dashSpeed", 15f), ("dashcooldown", 1f), ("dashDuration", 0.2f),
                 ("sword", Sword("sword", 1.5f)), ("duration_Sword", 0.2f),
