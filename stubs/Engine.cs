@@ -48,7 +48,7 @@ namespace UnityEngine
 
         internal static int SceneIndex(string name) => Array.FindIndex(scenes, s => s.name == name);
 
-        internal static IEnumerable<GameObject> Live() => objects.Where(go => go.live && go.activeInHierarchy).ToList();
+        internal static List<GameObject> Live() => objects.Where(go => go.live && go.activeInHierarchy).ToList();
 
         static List<MonoBehaviour> Behaviours() => Live().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList();
 
@@ -141,7 +141,7 @@ namespace UnityEngine
 
         static void Physics(float deltaTime)
         {
-            List<GameObject> live = Live().ToList();
+            List<GameObject> live = Live();
             foreach (Rigidbody2D body in live.SelectMany(go => go.components.OfType<Rigidbody2D>()))
             {
                 body.transform.position += (Vector3)(body.linearVelocity * deltaTime);
