@@ -57,7 +57,9 @@ namespace UnityEngine
             Time.deltaTime = deltaTime;
             time += deltaTime;
             frame++;
-            foreach (MonoBehaviour b in Behaviours())
+            // what a Start makes or wakes has not started, so it waits for the next frame's Update
+            List<MonoBehaviour> behaviours = Behaviours();
+            foreach (MonoBehaviour b in behaviours)
             {
                 if (b.awoken && !b.started && b.gameObject.activeInHierarchy)
                 {
@@ -65,7 +67,7 @@ namespace UnityEngine
                     Send(b, "Start");
                 }
             }
-            foreach (MonoBehaviour b in Behaviours())
+            foreach (MonoBehaviour b in behaviours)
             {
                 if (b.started && b.gameObject.activeInHierarchy) Send(b, "Update");
             }
@@ -214,12 +216,13 @@ namespace UnityEngine
         // runs until the next yield: null waits a frame, WaitForSeconds waits game time, an IEnumerator runs nested
         internal void Step()
         {
-            if (!Engine.coroutines.Contains(this) || lastFrame == Engine.frame || Engine.time < resumeAt - 1e-6) return;
+            if (!Engine.coroutines.Contains(this)) return;
             if (!owner.gameObject.live || !owner.gameObject.activeInHierarchy)
             {
                 Engine.coroutines.Remove(this);
                 return;
             }
+            if (lastFrame == Engine.frame || Engine.time < resumeAt - 1e-6) return;
             lastFrame = Engine.frame;
             Engine.Run(() =>
             {
