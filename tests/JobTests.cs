@@ -162,6 +162,13 @@ public class JobTests : GameTest
 
         // one of each kind, as a drop sets it: melee to the knight, gun and alt fire to the elf
         Movement knight = Mover(0), elf = Mover(1);
+        // the elf leaves a melee pickup where it lies
+        pickups[0].forMelee = true;
+        pickups[0].changealtfire = false;
+        pickups[0].transform.position = elf.transform.position;
+        Run(0.04f);
+        Assert.Equal(3, All<abilityProvider>().Length);
+        Assert.False(elf.firechange);
         (bool melee, bool altFire, Movement taker)[] kinds = { (true, false, knight), (false, false, elf), (false, true, elf) };
         for (int i = 0; i < 3; i++)
         {

@@ -68,7 +68,7 @@ public class abilityProvider : MonoBehaviour
             collision.GetComponent<Movement>().meleechangetime = time;
             Destroy(gameObject);
         }
-        else if (collision.tag == "player2")
+        else if (!forMelee && collision.tag == "player2")
         {
             collision.GetComponent<Movement>().curfirestate = fireability;
             collision.GetComponent<Movement>().firechange = true;
