@@ -160,7 +160,6 @@ public class JobTests : GameTest
         abilityProvider[] pickups = All<abilityProvider>();
         Assert.Equal(3, pickups.Length);
 
-        // one of each kind, as a drop sets it: melee to the knight, gun and alt fire to the elf
         Movement knight = Mover(0), elf = Mover(1);
         // the elf leaves a melee pickup where it lies
         pickups[0].forMelee = true;
@@ -169,6 +168,8 @@ public class JobTests : GameTest
         Run(0.04f);
         Assert.Equal(3, All<abilityProvider>().Length);
         Assert.False(elf.firechange);
+
+        // one of each kind, as a drop sets it: melee to the knight, gun and alt fire to the elf
         (bool melee, bool altFire, Movement taker)[] kinds = { (true, false, knight), (false, false, elf), (false, true, elf) };
         for (int i = 0; i < 3; i++)
         {
