@@ -18,7 +18,7 @@ public class highscoretable : MonoBehaviour
         entryTemplate.gameObject.SetActive(false);
 
         if (!updated) {
-            AddHgihScoreEntry(PlayerPrefs.GetString("curPlayer"), PlayerPrefs.GetInt("currentScore"));
+            AddHighScoreEntry(PlayerPrefs.GetString("curPlayer"), PlayerPrefs.GetInt("currentScore"));
             updated = true;
         }
 
@@ -67,11 +67,11 @@ public class highscoretable : MonoBehaviour
             return;
         }
 
-        Transform entryTransorm = Instantiate(entryTemplate, entryContainer);
+        Transform entryTransform = Instantiate(entryTemplate, entryContainer);
 
-        RectTransform entryRectTransform = entryTransorm.GetComponent<RectTransform>();
+        RectTransform entryRectTransform = entryTransform.GetComponent<RectTransform>();
         entryRectTransform.anchoredPosition = new Vector2(0, -templateHeight * transformlist.Count);
-        entryTransorm.gameObject.SetActive(true);
+        entryTransform.gameObject.SetActive(true);
 
         int rank = transformlist.Count + 1;
         string rankString;
@@ -90,16 +90,16 @@ public class highscoretable : MonoBehaviour
             case 9: rankString = "9th"; break;
             case 10: rankString = "10th"; break;
         }
-        entryTransorm.Find("pos").GetComponent<TMP_Text>().text = rankString;
+        entryTransform.Find("pos").GetComponent<TMP_Text>().text = rankString;
         int score = highscoreEntry.score;
-        entryTransorm.Find("score").GetComponent<TMP_Text>().text = string.Format("{0}", score);
+        entryTransform.Find("score").GetComponent<TMP_Text>().text = string.Format("{0}", score);
         string name = highscoreEntry.name;
-        entryTransorm.Find("name").GetComponent<TMP_Text>().text = name;
+        entryTransform.Find("name").GetComponent<TMP_Text>().text = name;
 
-        transformlist.Add(entryTransorm);
+        transformlist.Add(entryTransform);
     }
 
-    public void AddHgihScoreEntry(string name, int score)
+    public void AddHighScoreEntry(string name, int score)
     {
         HighscoreEntry highscoreEntry = new HighscoreEntry { score = score, name = name };
 
