@@ -113,7 +113,7 @@ public class Spawnnemy : MonoBehaviour
         float randomAngle = Random.Range(0f, 360f);
         Vector3 randomPoint = transform.position + new Vector3(Mathf.Cos(randomAngle) * randomRadius, Mathf.Sin(randomAngle) * randomRadius, 0);
 
-        return (Vector2)randomPoint;
+        return randomPoint;
     }
 
     GameObject SelectEnemyType()
