@@ -6,11 +6,11 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// One test a job of ../shared/jobs.md, J1 to J15.
+// One test a job the game does, from the main menu to the high-score table.
 public class JobTests : GameTest
 {
     [Fact]
-    public void J1_MenuPlayAsksForTheNamesThenStoresThemAndLoadsTheGame()
+    public void MenuPlayAsksForTheNamesThenStoresThemAndLoadsTheGame()
     {
         mainmenuscript menu = Find<mainmenuscript>();
         Assert.Empty(All<TMP_Text>());
@@ -29,7 +29,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J2_EachPlayerInputDrivesTheMovementOfItsIndex()
+    public void EachPlayerInputDrivesTheMovementOfItsIndex()
     {
         Game();
         Input(1).OnInput(Press(new Vector2(1, 0)));
@@ -51,7 +51,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J3_MovesAtSpeedAndDashesAtDashSpeedNotAgainWithinTheCooldown()
+    public void MovesAtSpeedAndDashesAtDashSpeedNotAgainWithinTheCooldown()
     {
         Game();
         Movement knight = Mover(0);
@@ -73,7 +73,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J4_TheSwordHitsAnEnemyInReachAndSwingsOncePerAttackDuration()
+    public void TheSwordHitsAnEnemyInReachAndSwingsOncePerAttackDuration()
     {
         Game();
         EnemyScript enemy = Enemy(0, -1.5f, 1.5f);
@@ -93,7 +93,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J5_TheElfsBulletHitsAndEachKindFiresAtItsOwnRate()
+    public void TheElfsBulletHitsAndEachKindFiresAtItsOwnRate()
     {
         Game();
         EnemyScript enemy = Enemy(0, 1.5f, 3f);
@@ -126,7 +126,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J6_TheBombBlowsOnAnEnemyAndAltFireWaitsItsCooldown()
+    public void TheBombBlowsOnAnEnemyAndAltFireWaitsItsCooldown()
     {
         Game();
         EnemyScript enemy = Enemy(0, -1.5f, 3.5f);
@@ -146,7 +146,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J7_AnEnemyDropsAnAbilityThatThePlayerHoldsForItsTime()
+    public void AnEnemyDropsAnAbilityThatThePlayerHoldsForItsTime()
     {
         Game();
         foreach (float x in new[] { -3f, 0f, 3f })
@@ -191,7 +191,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J8_AWalkerComesInOverTheWallsChasesTheNearestPlayerAndDiesOfItsWounds()
+    public void AWalkerComesInOverTheWallsChasesTheNearestPlayerAndDiesOfItsWounds()
     {
         Game();
         EnemyScript enemy = Object.Instantiate(spawner.enemyTypes[0].prefab, new Vector3(11, 0, 0), Quaternion.identity).GetComponent<EnemyScript>();
@@ -216,7 +216,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J9_TheWizardKeepsItsRangeAndCastsAFireballEachCooldown()
+    public void TheWizardKeepsItsRangeAndCastsAFireballEachCooldown()
     {
         Game();
         EnemyScript wizard = Enemy(1, 1.5f, 4.5f);
@@ -236,7 +236,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J10_TheBomberBlowsUpOnTouchingAPlayerAndHurtsThoseInReach()
+    public void TheBomberBlowsUpOnTouchingAPlayerAndHurtsThoseInReach()
     {
         Game();
         Run(1f);
@@ -250,7 +250,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J11_EachWaveShowsItsTextAndBuysItsEnemiesWithItsBudget()
+    public void EachWaveShowsItsTextAndBuysItsEnemiesWithItsBudget()
     {
         Game(waves: true);
         Run(0.6f);
@@ -282,7 +282,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J12_TouchingAnEnemyCostsTenAtMostOnceASecondAndNoHealthEndsTheGame()
+    public void TouchingAnEnemyCostsTenAtMostOnceASecondAndNoHealthEndsTheGame()
     {
         Game();
         Health knight = Player(0).GetComponent<Health>();
@@ -308,7 +308,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J13_TheScoreTextGrowsWithEachKill()
+    public void TheScoreTextGrowsWithEachKill()
     {
         Game();
         TMP_Text score = GameObject.FindGameObjectWithTag("score").GetComponent<TMP_Text>();
@@ -322,7 +322,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J14_GameOverAddsThisGameToTheSavedTableAndShowsTheBestTenInOrder()
+    public void GameOverAddsThisGameToTheSavedTableAndShowsTheBestTenInOrder()
     {
         string[] Rows() => All<RectTransform>().Where(t => t.Find("pos") != null).OrderByDescending(t => t.anchoredPosition.y)
             .Select(t => $"{t.Find("pos").GetComponent<TMP_Text>().text} {t.Find("score").GetComponent<TMP_Text>().text} {t.Find("name").GetComponent<TMP_Text>().text}").ToArray();
@@ -345,7 +345,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J15_GameOverButtonsGoBackToTheMainMenu()
+    public void GameOverButtonsGoBackToTheMainMenu()
     {
         Load("GameOver");
         Find<gameoverscreen>().MainMenu();
